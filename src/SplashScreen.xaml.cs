@@ -1,0 +1,52 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+namespace PitBoardManager
+{
+    /// <summary>
+    /// Interaction logic for SplashScreen.xaml
+    /// </summary>
+    public partial class SplashScreen : Window
+    {
+        System.Windows.Threading.DispatcherTimer dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
+        System.Windows.Threading.DispatcherTimer dispatcherTimer2 = new System.Windows.Threading.DispatcherTimer();
+        /// <summary>
+        /// Shows the splash for 3 s while the progress bar grows 8 px per 10 ms tick, then opens
+        /// the main window.
+        /// </summary>
+        public SplashScreen()
+        {
+            InitializeComponent();
+            Version.Content = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            dispatcherTimer.Tick += new EventHandler(dt_event);
+            dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
+            dispatcherTimer.Start();
+
+            dispatcherTimer2.Tick += new EventHandler(dt_event_2);
+            dispatcherTimer2.Interval = new TimeSpan(0, 0, 0, 0, 10);
+            dispatcherTimer2.Start();
+        }
+
+        private void dt_event(object sender, EventArgs e)
+        {
+            MainWindow w = new MainWindow();
+            w.Show();
+            w.Activate();
+            // Toggling Topmost brings the new window to the front without leaving it always on
+            // top.
+            w.Topmost = true;  // important
+            w.Topmost = false; // important
+            w.Focus();         // important
+            // Stopped so a later tick cannot open a second main window.
+            dispatcherTimer.Stop();
+            this.Close();
+        }
+
+        private void dt_event_2(object sender, EventArgs e)
+        {
+            progres.Width += 8;
+        }
+    }
+}
