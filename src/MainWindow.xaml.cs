@@ -165,6 +165,8 @@ namespace PitBoardManager
                     string[] rows = res.Split('$');
 
                     BoardLayout lay = new BoardLayout();
+                    // Kept, or the slider would follow the new layout's default and send it to the board.
+                    lay.brightness = mainModelView.layout.brightness;
 
                     for (int i = 0; i < rows.Length; i++)
                     {
@@ -323,8 +325,8 @@ namespace PitBoardManager
                 // through lay_set and brt_set, actually send.
                 guiLoaded = autoLoad = retryOk = true;
                 mainModelView.SearchPort();
-                // The layout must be read before brightness, because lay_get replaces the layout
-                // and would drop a brightness read earlier.
+                // The layout is read before brightness, so the board's brightness is the one that
+                // stays.
                 lay_get();
                 brt_get();
             }));
@@ -553,7 +555,6 @@ namespace PitBoardManager
 
         private void load_conf(object sender, RoutedEventArgs e)
         {
-            autoLoad = false;
             try
             {
                 Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
@@ -566,7 +567,10 @@ namespace PitBoardManager
                     var fileName = openFileDialog.FileName;
                     // Names are matched case-sensitively by default, so the file must use the
                     // names save_conf writes.
-                    mainModelView.layout = JsonSerializer.Deserialize<BoardLayout>(System.IO.File.ReadAllText(fileName));
+                    var lay = JsonSerializer.Deserialize<BoardLayout>(System.IO.File.ReadAllText(fileName));
+                    // Cleared only once a layout is read, since lay_set alone turns it back on.
+                    autoLoad = false;
+                    mainModelView.layout = lay;
                     this.lay_set();
                 }
             }
