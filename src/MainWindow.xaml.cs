@@ -81,7 +81,14 @@ namespace PitBoardManager
                     }
                     catch (Exception)
                     {
-                        mainModelView.isSynced = false;
+                        try
+                        {
+                            mainModelView.isSynced = false;
+                            serial.Close();
+                        }
+                        catch (Exception)
+                        { }
+
                         retry();
                     }
                 }
@@ -429,7 +436,14 @@ namespace PitBoardManager
                     }
                     catch (Exception)
                     {
-                        mainModelView.isSynced = false;
+                        try
+                        {
+                            mainModelView.isSynced = false;
+                            serial.Close();
+                        }
+                        catch (Exception)
+                        { }
+
                         retry();
                     }
                 }

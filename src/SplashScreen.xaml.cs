@@ -39,8 +39,10 @@ namespace PitBoardManager
             w.Topmost = true;  // important
             w.Topmost = false; // important
             w.Focus();         // important
-            // Stopped so a later tick cannot open a second main window.
+            // Stopped so a later tick cannot open a second main window, and the progress bar
+            // stops growing on the closed splash.
             dispatcherTimer.Stop();
+            dispatcherTimer2.Stop();
             this.Close();
         }
 
