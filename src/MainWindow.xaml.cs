@@ -25,7 +25,7 @@ namespace PitBoardManager
         {
             if (retryOk)
             {
-                if (MessageBox.Show($"RaceBoard not found. Check that the device is correctly connected and try again", "RaceBoard Manager - Warning", MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.OK)
+                if (MessageBox.Show("RaceBoard not found. Check that the device is correctly connected and try again", "RaceBoard Manager - Warning", MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.OK)
                 {
                     mainModelView.SearchPort();
                     this.lay_set();
@@ -69,11 +69,11 @@ namespace PitBoardManager
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res != $"OK")
+                        else if (res != "OK")
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res == $"OK")
+                        else if (res == "OK")
                         {
                             mainModelView.isSynced = true;
                         }
@@ -117,7 +117,7 @@ namespace PitBoardManager
                     serial.ReadTimeout = 500;
 
                     serial.Open();
-                    serial.WriteLine($"CONF@GET_BRT");
+                    serial.WriteLine("CONF@GET_BRT");
                     var res = serial.ReadLine();
                     mainModelView.layout.brightness = int.Parse(res);
                     mainModelView.isSynced = true;
@@ -167,7 +167,7 @@ namespace PitBoardManager
                     serial.ReadTimeout = 500;
 
                     serial.Open();
-                    serial.WriteLine($"CONF@GET_DATA");
+                    serial.WriteLine("CONF@GET_DATA");
                     var res = serial.ReadLine();
                     string[] rows = res.Split('$');
 
@@ -272,17 +272,17 @@ namespace PitBoardManager
                         serial.ReadTimeout = 500;
 
                         serial.Open();
-                        serial.WriteLine($"{mainModelView.layout.parsed}");
+                        serial.WriteLine(mainModelView.layout.parsed);
                         var res = serial.ReadLine();
                         if (res == "KO")
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res != $"OK")
+                        else if (res != "OK")
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res == $"OK")
+                        else if (res == "OK")
                         {
                             mainModelView.isSynced = true;
                         }
@@ -366,11 +366,11 @@ namespace PitBoardManager
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res != $"OK")
+                        else if (res != "OK")
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res == $"OK")
+                        else if (res == "OK")
                         {
                             mainModelView.isSynced = true;
                         }
@@ -424,11 +424,11 @@ namespace PitBoardManager
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res != $"OK")
+                        else if (res != "OK")
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res == $"OK")
+                        else if (res == "OK")
                         {
                             mainModelView.isSynced = true;
                         }
@@ -489,13 +489,13 @@ namespace PitBoardManager
                         serial.ReadTimeout = 500;
 
                         serial.Open();
-                        serial.WriteLine($"CONF@DISP_ROTATE");
+                        serial.WriteLine("CONF@DISP_ROTATE");
                         var res = serial.ReadLine();
                         if (res == "KO")
                         {
                             mainModelView.isSynced = false;
                         }
-                        else if (res != $"OK")
+                        else if (res != "OK")
                         {
                             mainModelView.isSynced = false;
                         }
@@ -548,7 +548,7 @@ namespace PitBoardManager
             try
             {
                 Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
-                saveFileDialog.InitialDirectory = $"{System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates")}";
+                saveFileDialog.InitialDirectory = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates");
                 saveFileDialog.Title = "Save Template";
                 saveFileDialog.Filter = "Panel Tamplate|*.nspt";
                 saveFileDialog.FileName = "Template";
@@ -572,7 +572,7 @@ namespace PitBoardManager
             try
             {
                 Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
-                openFileDialog.InitialDirectory = $"{System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates")}";
+                openFileDialog.InitialDirectory = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates");
                 openFileDialog.Title = "Open Template";
                 openFileDialog.Filter = "Panel Tamplate|*.nspt";
                 openFileDialog.FileName = "Template";

@@ -204,7 +204,7 @@ namespace PitBoardManager.ViewModels
                     serial.Open();
                     // WriteLine and ReadLine use the port's NewLine, "\n" by default, so the
                     // board's reply must end with it.
-                    serial.WriteLine($"CONF@VERSION");
+                    serial.WriteLine("CONF@VERSION");
                     var res = serial.ReadLine();
                     if (res.StartsWith("PITBOARD@"))
                     {
