@@ -10,8 +10,8 @@ namespace PitBoardManager
     /// </summary>
     public partial class SplashScreen : Window
     {
-        System.Windows.Threading.DispatcherTimer dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
-        System.Windows.Threading.DispatcherTimer dispatcherTimer2 = new System.Windows.Threading.DispatcherTimer();
+        System.Windows.Threading.DispatcherTimer closeTimer = new System.Windows.Threading.DispatcherTimer();
+        System.Windows.Threading.DispatcherTimer progressTimer = new System.Windows.Threading.DispatcherTimer();
         /// <summary>
         /// Shows the splash for 3 s while the progress bar grows 8 px per 10 ms tick, then opens
         /// the main window.
@@ -20,16 +20,16 @@ namespace PitBoardManager
         {
             InitializeComponent();
             Version.Content = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            dispatcherTimer.Tick += new EventHandler(dt_event);
-            dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
-            dispatcherTimer.Start();
+            closeTimer.Tick += new EventHandler(close_splash);
+            closeTimer.Interval = new TimeSpan(0, 0, 3);
+            closeTimer.Start();
 
-            dispatcherTimer2.Tick += new EventHandler(dt_event_2);
-            dispatcherTimer2.Interval = new TimeSpan(0, 0, 0, 0, 10);
-            dispatcherTimer2.Start();
+            progressTimer.Tick += new EventHandler(grow_progress);
+            progressTimer.Interval = new TimeSpan(0, 0, 0, 0, 10);
+            progressTimer.Start();
         }
 
-        private void dt_event(object sender, EventArgs e)
+        private void close_splash(object sender, EventArgs e)
         {
             MainWindow w = new MainWindow();
             w.Show();
@@ -41,12 +41,12 @@ namespace PitBoardManager
             w.Focus();         // important
             // Stopped so a later tick cannot open a second main window, and the progress bar
             // stops growing on the closed splash.
-            dispatcherTimer.Stop();
-            dispatcherTimer2.Stop();
+            closeTimer.Stop();
+            progressTimer.Stop();
             this.Close();
         }
 
-        private void dt_event_2(object sender, EventArgs e)
+        private void grow_progress(object sender, EventArgs e)
         {
             progres.Width += 8;
         }
